@@ -6,13 +6,9 @@ using Lornevik.APIs.APIBase.Audio;
 using Lornevik.APIs.APIBase.Forms;
 using Lornevik.APIs.APIBase.Helpers;
 using Lornevik.APIs.AcoustID;
-using Lornevik.APIs.AcoustID.Helpers;
 using Lornevik.APIs.MusicBrainz;
-using Lornevik.APIs.MusicBrainz.Helpers;
 using Lornevik.APIs.Discogs;
-using Lornevik.APIs.Discogs.Helpers;
 using Lornevik.APIs.LastFM;
-using Lornevik.APIs.LastFM.Helpers;
 
 namespace AcoustIDPlugin
 {

@@ -8,7 +8,6 @@ using Lornevik.APIs.APIBase;
 using Lornevik.APIs.APIBase.Audio;
 using Lornevik.APIs.APIBase.Helpers;
 using Lornevik.APIs.LastFM;
-using Lornevik.APIs.APIBase.HTTP;
 
 
 

@@ -7,7 +7,7 @@ namespace RenbeZo
 	/// </summary>
 	public enum BradevexPictureType { Unknown = 0, Front = 1, Back = 2, Inlay = 3, CD = 4 }
 
-	public enum BradevexPluginType { ExternalPlugin = 0, InternalPlugin = 1 }
+	public enum BradevexPluginType { ExternalPlugin = 0, InternalPlugin = 1, Audio, TrackInformationEx }
 
 	/// The IBradevexPluginInterface aggregates the common methods each provider needs to implement.
 	///

@@ -2,7 +2,8 @@ using Lornevik.APIs.APIBase;
 using Lornevik.APIs.APIBase.Audio;
 using Lornevik.APIs.APIBase.Audio.Relations;
 using Lornevik.APIs.LastFM.Model;
-using Lornevik.WebUtils;
+using WebUtils = RenbeZo;
+using WebDownload = RenbeZo.WebDownload;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -12,7 +13,6 @@ using System.Xml.Linq;
 using System.Web;
 using System.Text;
 using Lastfm;
-using Lastfm.Services;
 namespace Lornevik.APIs.LastFM
 {
     public class LastFMClient
@@ -749,7 +749,7 @@ namespace Lornevik.APIs.LastFM
 
             foreach (var theItem in items)
             {
-                result.Add(new RelationItem() { ArtistName = theItem.name, RelationType = (short)RelationType.Similar, MBID = theItem.mbid });
+                result.Add(new RelationItem() { ArtistName = theItem.name, RelationType = RelationType.Similar, MBID = theItem.mbid });
             }
 
 
