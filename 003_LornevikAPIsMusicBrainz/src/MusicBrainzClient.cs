@@ -123,9 +123,8 @@ namespace Lornevik.APIs.MusicBrainz
                     }
                 }
 
-                // The query is enumerated again here, so the search document is re-projected, and
-                // a release already added by the first pass is added a second time when its score
-                // is exactly 100 and its track count matches.
+                // The query is enumerated again here, so the search document is re-projected; a
+                // release the first pass already took is not offered again.
                 foreach (var item in releasesLst)
                 {
                     // Score is compared as text, so only the exact string "100" counts as a top
@@ -140,7 +139,7 @@ namespace Lornevik.APIs.MusicBrainz
                         useIt = (mbTotalTracks == inpData.TotalTracks);
                     }
 
-                    if (useIt)
+                    if (useIt && !busyHere.Any(taken => taken.MBID == item.mbid))
                     {
                         MusicBrainzReleaseUI tempitem = new MusicBrainzReleaseUI();
                         tempitem.CDs = item.cds;
@@ -653,6 +652,19 @@ namespace Lornevik.APIs.MusicBrainz
             XNamespace ns = MB_NAMESPACE;
 
             var trackDoc = XDocument.Load(ReqURL);
+
+            XElement recording = trackDoc.Element(ns + "metadata").Element(ns + "recording");
+            trackIDX.Title = recording.Element(ns + "title").Value;
+            int trackLengthMS = 0;
+            int.TryParse((string)recording.Element(ns + "length") ?? "", out trackLengthMS);
+            trackIDX.Duration = trackLengthMS / 1000;
+            if (recording.Element(ns + "artist-credit") != null)
+            {
+                XElement artist = recording.Element(ns + "artist-credit").Element(ns + "name-credit").Element(ns + "artist");
+                trackIDX.ArtistID = artist.Attribute("id").Value;
+                trackIDX.Artist = artist.Element(ns + "name").Value;
+                trackIDX.SortArtist = artist.Element(ns + "sort-name").Value;
+            }
 
             if (trackDoc.Element(ns + "metadata").Element(ns + "recording").Element(ns + "isrc-list") != null)
             {

@@ -62,8 +62,7 @@ namespace Lornevik.APIs.AcoustID
             // callers cannot tell "no match" from "bad reply".
             if (isError || xdoc.Element("response").Element("results").Element("result") == null) return string.Empty;
 
-            // ToString returns the whole id element with its tags, not just its text value.
-            return xdoc.Element("response").Element("results").Element("result").Element("id").ToString();
+            return xdoc.Element("response").Element("results").Element("result").Element("id").Value;
         }
 
         public string GetArtistMBIDFromFingerprint(MusicBrainzInputClass inputData)

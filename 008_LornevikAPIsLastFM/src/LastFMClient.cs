@@ -612,11 +612,10 @@ namespace Lornevik.APIs.LastFM
                     }
                     else
                     {
-                        // Without a valid start time, a track of 240 seconds or less gets a start
-                        // time of now plus half its duration. For a 200-second track that is 100
-                        // seconds in the future. Longer tracks take the branch above, which puts
-                        // the start 240 seconds in the past.
-                        scrobEntry.TimeStarted = DateTime.Now.AddSeconds(duration / 2);
+                        // Without a valid start time, a track of 240 seconds or less is taken to
+                        // have started half its duration ago; for a 200-second track that is 100
+                        // seconds in the past.
+                        scrobEntry.TimeStarted = DateTime.Now.AddSeconds(-duration / 2);
                     }
                 }
 
