@@ -63,7 +63,11 @@ namespace Lornevik.APIs.APIBase.Forms
         /// </summary>
         public int selectedIndex()
         {
-            return releaseList.SelectedIndices.Count == 0 ? -1 : releaseList.SelectedIndices[0];
+            foreach (ListViewItem item in releaseList.Items)
+            {
+                if (item.Selected) return item.Index;
+            }
+            return -1;
         }
     }
 }
