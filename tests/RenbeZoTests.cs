@@ -211,6 +211,7 @@ namespace Tests
             Assert.True(read.GetBool("scrobble", false));
             Assert.False(read.GetBool("dialogs", true));
             Assert.Equal(7, read.GetInt("missing", 7));
+            System.IO.File.Delete(PluginSettingsBase.GetHMMDataPath() + "\\" + file);
         }
 
         [Fact]

@@ -27,7 +27,6 @@ namespace Lornevik.APIs.APIBase.Forms
             releaseList.Columns.Add("Year", 70);
             releaseList.Columns.Add("CDs", 50);
             releaseList.Columns.Add("Tracks", 60);
-            releaseList.DoubleClick += (s, e) => { if (selectedIndex() != -1) { DialogResult = DialogResult.OK; } };
 
             Button ok = new Button { Text = "OK", DialogResult = DialogResult.OK };
             ok.SetBounds(396, 264, 75, 26);
