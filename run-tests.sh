@@ -11,5 +11,5 @@ if ! dpkg -s $packages >/dev/null 2>&1; then
 fi
 
 dotnet build Backend.sln -nologo -v quiet
-runner=~/.nuget/packages/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe
+runner="${NUGET_PACKAGES:-$HOME/.nuget/packages}"/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe
 xvfb-run -a mono "$runner" tests/bin/Debug/net48/Tests.dll -noshadow

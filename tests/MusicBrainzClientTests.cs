@@ -83,7 +83,7 @@ namespace Tests
         }
 
         [Fact]
-        public void PersonIsNoGroupAndUnknownCountryCodeStays()
+        public void PersonIsNoGroupWithoutAnEndYear()
         {
             var artist = client.GetArtistInformationByMBID("a74b1b7f-71a5-4011-9441-d0b5e4122711");
 
