@@ -42,10 +42,7 @@ namespace Lornevik.APIs.Discogs
                 result.CatalogNumber = (string)label["catno"];
             }
 
-            foreach (JToken credit in release["extraartists"] ?? new JArray())
-            {
-                result.InvolvedPersons.Add(new InvolvedPersonItem { Role = (string)credit["role"], Name = (string)credit["name"] });
-            }
+            result.InvolvedPersons.AddRange(Credits(release));
 
             // Headings and index entries carry no position; only real tracks are listed.
             List<JToken> tracks = (release["tracklist"] ?? new JArray()).Where(t => (string)t["type_"] != "heading" && (string)t["type_"] != "index").ToList();
@@ -61,10 +58,7 @@ namespace Lornevik.APIs.Discogs
                 trackInfo.TotalTracks = tracks.Count.ToString();
                 trackInfo.Duration = ParseDuration((string)track["duration"]);
                 trackInfo.ReleaseYear = result.ReleaseYear;
-                foreach (JToken credit in track["extraartists"] ?? new JArray())
-                {
-                    trackInfo.InvolvedPersons.Add(new InvolvedPersonItem { Role = (string)credit["role"], Name = (string)credit["name"] });
-                }
+                trackInfo.InvolvedPersons.AddRange(Credits(track));
                 result.TrackList.Add(trackInfo);
             }
 
@@ -105,6 +99,11 @@ namespace Lornevik.APIs.Discogs
                 client.Headers[System.Net.HttpRequestHeader.UserAgent] = USER_AGENT;
                 return client.DownloadString(url);
             }
+        }
+
+        private static IEnumerable<InvolvedPersonItem> Credits(JToken item)
+        {
+            return (item["extraartists"] ?? new JArray()).Select(credit => new InvolvedPersonItem { Role = (string)credit["role"], Name = (string)credit["name"] });
         }
 
         private static string JoinArtists(JToken artists)
