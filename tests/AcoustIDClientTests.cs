@@ -10,6 +10,8 @@ namespace Tests
     {
         private readonly AcoustIDClient client = new AcoustIDClient();
         private const string SALT_WIND_INPUT = "<fingerprints><fingerprint duration=\"245\">" + SALT_WIND_FINGERPRINT + "</fingerprint></fingerprints>";
+        // Its AcoustID also links a recording that MusicBrainz does not hold, which the service lists by id alone.
+        private const string LOW_WATER_INPUT = "<fingerprints><fingerprint duration=\"301\">AQADtEmUaEkSRZEGAAAAAAAAAAAALOWWATER</fingerprint></fingerprints>";
         private const string NO_MATCH_INPUT = "<fingerprints><fingerprint duration=\"100\">AQADNOSUCHPRINT</fingerprint></fingerprints>";
 
         [Fact]
@@ -24,6 +26,7 @@ namespace Tests
             var input = Input("<fingerprints><fingerprint duration=\"100\">AQADNOSUCHPRINT</fingerprint>" +
                               "<fingerprint duration=\"198\">" + LANTERN_BAY_FINGERPRINT + "</fingerprint></fingerprints>");
             Assert.Equal(HARBOUR_LIGHTS, client.GetArtistMBIDFromFingerprint(input));
+            Assert.Equal(HARBOUR_LIGHTS, client.GetArtistMBIDFromFingerprint(Input(LOW_WATER_INPUT)));
         }
 
         [Fact]
@@ -38,6 +41,9 @@ namespace Tests
                 Input("<album>Northern Tide</album><total-tracks>3</total-tracks><cds>1</cds><year>1997</year>" + SALT_WIND_INPUT), false, out artist);
             Assert.Equal(NORTHERN_TIDE, filtered.Single().MBID);
             Assert.Equal("1", filtered[0].CDs);
+
+            var lowWater = client.GetMBReleasesFromFingerprint(Input(LOW_WATER_INPUT), false, out artist);
+            Assert.Equal(new[] { "Northern Tide", "Tidal Collected" }, lowWater.Select(r => r.Title));
         }
 
         [Fact]

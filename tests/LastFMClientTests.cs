@@ -93,8 +93,10 @@ namespace Tests
         public void SimilarTracks()
         {
             var tracks = client.GetSimilarTracks("The Harbour Lights", "Salt Wind");
-            Assert.Equal(new[] { "Lantern Bay", "Low Water" }, tracks.Select(t => t.Title));
+            Assert.Equal(new[] { "Lantern Bay", "Low Water", "Quiet Rooms" }, tracks.Select(t => t.Title));
             Assert.Equal("0.42", tracks[1].Score);
+            // Quiet Rooms has no mbid.
+            Assert.Equal(string.Empty, tracks[2].Mbid);
         }
 
         [Fact]
@@ -111,6 +113,7 @@ namespace Tests
         public void ScrobbleWithAndWithoutAStartDate()
         {
             DateTime started = DateTime.Now.AddMinutes(-10);
+            long before = (long)(DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds;
             client.ReportTrack("The Harbour Lights", "Low Water", "Northern Tide", 301, started, true, "session-1", "listener");
             client.ReportTrack("The Harbour Lights", "Lantern Bay", "Northern Tide", 198, DateTime.MinValue, false, "session-1", "listener");
             client.ReportTrack("The Harbour Lights", "Salt Wind", "Northern Tide", 245, DateTime.MinValue, false, string.Empty, "listener");
@@ -120,9 +123,9 @@ namespace Tests
             {
                 var lowWater = standIn.Server.Scrobbles.Single(s => s.Track == "Low Water");
                 Assert.Equal("Northern Tide", lowWater.Album);
-                Assert.InRange(lowWater.Timestamp, now - 601, now - 599);
+                Assert.InRange(lowWater.Timestamp, before - 601, before - 599);
                 // Without a start date, half the duration before now.
-                Assert.InRange(standIn.Server.Scrobbles.Single(s => s.Track == "Lantern Bay").Timestamp, now - 101, now - 98);
+                Assert.InRange(standIn.Server.Scrobbles.Single(s => s.Track == "Lantern Bay").Timestamp, before - 101, now - 98);
                 Assert.DoesNotContain(standIn.Server.Scrobbles, s => s.Track == "Salt Wind");
             }
         }

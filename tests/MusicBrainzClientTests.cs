@@ -36,6 +36,9 @@ namespace Tests
 
             Assert.Equal(NORTHERN_TIDE, release);
             Assert.Equal(HARBOUR_LIGHTS, artist);
+
+            // A "#" in the name stays in the search.
+            Assert.Equal("e6a1b2c3-d4e5-4f60-8a7b-9c0d1e2f3a04", WithoutDialog(() => client.GetReleaseIDByAlbumName(Input("<album>#1 Singles</album>"), out artist)));
         }
 
         [Fact]
@@ -47,12 +50,12 @@ namespace Tests
         }
 
         [Fact]
-        public void AlbumByReleaseIDNumbersTracksAcrossDiscs()
+        public void AlbumByReleaseIDNumbersTracksPerDisc()
         {
             var album = client.GetAlbumInformationByMBID(TIDAL_COLLECTED);
 
             Assert.Equal("Tidal Collected", album.Title);
-            Assert.Equal(new[] { 1, 2, 3 }, album.TrackList.Select(t => t.CurrentTrack));
+            Assert.Equal(new[] { 1, 2, 1 }, album.TrackList.Select(t => t.CurrentTrack));
             Assert.Equal(new[] { 1, 1, 2 }, album.TrackList.Select(t => t.CurrentCD));
             Assert.Equal(new[] { "2", "2", "1" }, album.TrackList.Select(t => t.TotalTracks));
             Assert.All(album.TrackList, t => Assert.Equal(2, t.TotalCDs));

@@ -18,6 +18,8 @@ namespace Tests
         {
             Assert.Equal("R163", Soundex.ToSoundexCode("Robert"));
             Assert.Equal("A000", Soundex.ToSoundexCode("a"));
+            // The second letter codes as the first does, so it is not written again.
+            Assert.Equal("S530", Soundex.ToSoundexCode("Schmidt"));
             Assert.Equal(4, Soundex.Compare("Northern Tide", "northern tide (live)"));
             Assert.True(Soundex.IsEqual("Robert", "Rupert"));
             Assert.False(Soundex.IsEqual("Northern Tide", "Tidal Collected"));

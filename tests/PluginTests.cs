@@ -15,10 +15,10 @@ namespace Tests
         private const string NO_MATCH_PRINT = "<fingerprints><fingerprint duration=\"100\">AQADNOSUCHPRINT</fingerprint></fingerprints>";
         private readonly IBradevexPluginInterface plugin = new AcoustIDPlugin.HeliumMusicManagerPlugin();
 
-        private string Album(string input)
+        private string Album(string input, bool noDialogs = false)
         {
             return MusicBrainzClientTests.WithoutDialog(() =>
-                ((IBradevexAlbumInformationByMBID)plugin).GetAlbumResultByMBID("<mb-input>" + input + "</mb-input>", string.Empty, false, false));
+                ((IBradevexAlbumInformationByMBID)plugin).GetAlbumResultByMBID("<mb-input>" + input + "</mb-input>", string.Empty, false, noDialogs));
         }
 
         [Fact]
@@ -38,6 +38,8 @@ namespace Tests
             string xml = Album("<mb-release-id>" + TIDAL_COLLECTED + "</mb-release-id>" + SALT_WIND_PRINT);
             Assert.Contains("<title>Tidal Collected</title>", xml);
             Assert.Contains("<total-cds>2</total-cds>", xml);
+            // The second disc's one track is its track 1 of 1.
+            Assert.Matches(@"<current-track>1</current-track>\s*<total-tracks>1</total-tracks>\s*<current-cd>2</current-cd>", xml);
             // No Discogs link: the picture comes from Last.fm.
             Assert.Contains("tidal-collected.png</picture>", xml);
         }
@@ -58,6 +60,14 @@ namespace Tests
             string xml = Album("<album>Tidal Collected</album>");
             Assert.Contains("<mb-release-id>" + TIDAL_COLLECTED + "</mb-release-id>", xml);
             Assert.Contains("<mb-artist-id>" + HARBOUR_LIGHTS + "</mb-artist-id>", xml);
+        }
+
+        [Fact]
+        public void AlbumWithoutDialogsLeavesSeveralReleasesUnresolved()
+        {
+            // Both the fingerprint and the name search find Northern Tide and its live release.
+            Assert.StartsWith("<empty>", Album(SALT_WIND_PRINT, true));
+            Assert.StartsWith("<empty>", Album("<album>Northern Tide</album>", true));
         }
 
         [Fact]
@@ -96,6 +106,9 @@ namespace Tests
             Assert.Contains("<album>Northern Tide</album>", xml);
             Assert.Contains("<current-track>2</current-track>", xml);
             Assert.Contains("<mb-release-id>" + NORTHERN_TIDE + "</mb-release-id>", xml);
+
+            Assert.StartsWith("<empty>", plugin.GetTrackInformationResult("<mb-input><fingerprints><fingerprint duration=\"100\">AQADNOSUCHPRINT</fingerprint></fingerprints></mb-input>", string.Empty));
+            Assert.StartsWith("<empty>", plugin.GetTrackInformationResult("<mb-input><album>Northern Tide</album></mb-input>", string.Empty));
         }
     }
 }

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Xml.Serialization;
 using Lornevik.APIs.APIBase;
 using Lornevik.APIs.APIBase.Audio;
 using Lornevik.APIs.APIBase.Audio.Relations;
@@ -162,6 +164,12 @@ namespace Tests
             string xml = result.toXML();
             Assert.Contains("<RelationType>BAND_MEMBER</RelationType>", xml);
             Assert.Contains("<url>http://www.discogs.com/artist/1</url>", xml);
+
+            // The members after the biography read back too.
+            var read = (ArtistResult)new XmlSerializer(typeof(ArtistResult)).Deserialize(new StringReader(xml));
+            Assert.Equal("bio", read.Biography.Text);
+            Assert.Equal("http://www.discogs.com/artist/1", read.URLList.Single());
+            Assert.Equal("m1", read.RelationList.Single().MBID);
         }
     }
 

@@ -108,7 +108,8 @@ namespace AcoustIDPlugin
 				else
 				{
 					// Several matching releases: copy them into UI items so the user can pick one;
-					// the list index chosen maps back to releaseForm.
+					// the list index chosen maps back to releaseForm. With noDialogs nobody is
+					// asked and the release stays unresolved.
 					List<MusicBrainzReleaseUI> releaseForm = new List<MusicBrainzReleaseUI>();
 					foreach (AcoustIDRelease item in theReleaseList)
 					{
@@ -121,6 +122,7 @@ namespace AcoustIDPlugin
 
 						releaseForm.Add(newItem);
 					}
+					if (!noDialogs)
 					{
 						int select = -1;
 
@@ -152,7 +154,7 @@ namespace AcoustIDPlugin
 			if (theReleaseMBID == string.Empty && theInput.AlbumName != string.Empty)
 			{
 				MusicBrainzClient mbClient = new MusicBrainzClient();
-				theReleaseMBID = mbClient.GetReleaseIDByAlbumName(theInput, out theArtistMBID);
+				theReleaseMBID = mbClient.GetReleaseIDByAlbumName(theInput, out theArtistMBID, noDialogs);
 			}
 			if (theReleaseMBID != string.Empty)
 			{

@@ -59,7 +59,12 @@ namespace AcoustIDTrackPlugin
 
             TrackInformation trackInfo = null;
             // Only the first recording is used, so the best AcoustID match decides title, artist
-            // and their IDs. An empty list throws here rather than returning an empty result.
+            // and their IDs. No fingerprint, or one that AcoustID did not match, gives the empty
+            // result.
+            if (recordings.Count == 0 || string.IsNullOrEmpty(recordings[0].Title) && string.IsNullOrEmpty(recordings[0].RecordingMBID))
+            {
+                return new BradevexEmptyPluginResult().toXML();
+            }
             AcoustIDRecording recording = recordings[0];
 
             // Last.fm is queried only when AcoustID supplied a recording MBID; without one the

@@ -38,18 +38,18 @@ namespace Lornevik.APIs.MusicBrainz
 
         /// <summary>
         /// Returns the release MBID, or an empty string when nothing qualifies or the user cancels;
-        /// artistMBID is always assigned, empty in those same cases. May show a modal form, so it
-        /// must run where a Windows Forms dialog can be shown.
+        /// artistMBID is always assigned, empty in those same cases. Unless noDialogs is set it may
+        /// show a modal form, so it must run where a Windows Forms dialog can be shown.
         /// </summary>
-        public string GetReleaseIDByAlbumName(MusicBrainzInputClass inpData, out string artistMBID)
+        public string GetReleaseIDByAlbumName(MusicBrainzInputClass inpData, out string artistMBID, bool noDialogs = false)
         {
             artistMBID = string.Empty;
             string mbRelID = string.Empty;
 
             // Exclamation marks are stripped before the text is put into the search query, then
-            // the rest is path-encoded for the URL.
+            // the rest is encoded as a query string value, "&" and "#" included.
             string query = inpData.AlbumName.Replace("!", "");
-            query = HttpUtility.UrlPathEncode(query);
+            query = HttpUtility.UrlEncode(query);
             string SearchURL = string.Format(MB_RELEASE_ID_BY_NAME_SEARCH, query);
 
             XNamespace ns = MB_NAMESPACE;
@@ -177,7 +177,8 @@ namespace Lornevik.APIs.MusicBrainz
                 }
 
                 // Zero candidates yields empty IDs, one is taken without asking, and two or more
-                // open a modal dialog so the user picks the release.
+                // open a modal dialog so the user picks the release; with noDialogs they count as
+                // no match.
                 switch (busyHere.Count)
                 {
                     case 0:
@@ -200,7 +201,7 @@ namespace Lornevik.APIs.MusicBrainz
 
                             // Cancelling or closing the dialog keeps selectedIDX at -1, which is
                             // treated the same as having no match.
-                            if (srf.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+                            if (!noDialogs && srf.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                             {
                                 selectedIDX = srf.selectedIndex();
                             }
@@ -354,21 +355,21 @@ namespace Lornevik.APIs.MusicBrainz
             albInfo.IsEmpty = false;
             albInfo.Title = albName;
 
-            // albTrack counts across all media and is never reset per disc, so on a two-disc
-            // release of 10 and 12 tracks the second disc is numbered 11 to 22.
+            // albTrack counts the tracks of each medium from 1, so on a two-disc release of 10 and
+            // 12 tracks the second disc is numbered 1 to 12.
             int albTrack = 1;
 
             foreach (var cd in tracksLstBusy)
             {
+                albTrack = 1;
                 foreach (var track in cd.trackList)
                 {
                     TrackInformation trackInfo = new TrackInformation();
 
                     trackInfo.Album = albName;
                     trackInfo.CurrentTrack = albTrack;
-                    // TotalTracks is the count for the current medium only, not the album, so it
-                    // can be smaller than CurrentTrack on later discs; with 10 + 12 tracks, track
-                    // 11 has TotalTracks "12".
+                    // TotalTracks is the count for the current medium only, not the album, as
+                    // CurrentTrack is.
                     trackInfo.TotalTracks = cd.trackList.Count().ToString();
 
                     int currentCD = 0;
@@ -577,9 +578,9 @@ namespace Lornevik.APIs.MusicBrainz
                                               };
 
 
-                    // No break: every official release overwrites ReleaseYear, so the year of the
-                    // last official release in document order is kept, and an official release
-                    // without a usable date resets it to 0.
+                    // No break: every official release with a usable date overwrites ReleaseYear,
+                    // so the year of the last such release in document order is kept; one without
+                    // a usable date leaves the year found so far.
                     foreach (var item in releases)
                     {
                         if (item.status.ToLower() == "official")
@@ -592,7 +593,7 @@ namespace Lornevik.APIs.MusicBrainz
                             {
                                 trackIDX.ReleaseYear = releaseYear;
                             }
-                            else
+                            else if (trackIDX.ReleaseYear <= 0)
                             {
                                 trackIDX.ReleaseYear = 0;
                             }

@@ -89,6 +89,8 @@ namespace GradientPanelLib
             pGraphics.FillPath(pBrush, pGraphicsPath);
             pGraphics.DrawPath(pen, pGraphicsPath);
             pGraphics.PageUnit = pUnit;
+            pen.Dispose();
+            pGraphicsPath.Dispose();
 
         }
         protected override void OnPaint(PaintEventArgs e)
@@ -96,8 +98,10 @@ namespace GradientPanelLib
             // The full client size is used, so the red shape and its white border reach the edges
             // of the panel.
             Rectangle r = new Rectangle(0, 0, this.Width, this.Height);
-            SolidBrush mySolidBrush = new SolidBrush(Color.Red);
-            FillRoundRect(e.Graphics, mySolidBrush, r, Color.White, 6);
+            using (SolidBrush mySolidBrush = new SolidBrush(Color.Red))
+            {
+                FillRoundRect(e.Graphics, mySolidBrush, r, Color.White, 6);
+            }
 
             
         }
@@ -232,7 +236,9 @@ namespace GradientPanelLib
 
 			private void paintGradient()
 			{	
-				// The Bitmap constructor throws if either Width or Height is zero.
+				// The Bitmap constructor throws if either Width or Height is zero. The bitmap it
+				// replaces is disposed at the end.
+				Image oldBitmap = this.BackgroundImage;
 				Bitmap bitmap = new Bitmap(this.Width, this.Height);
 				Graphics gp = Graphics.FromImage(bitmap);		
 
@@ -251,6 +257,7 @@ namespace GradientPanelLib
 							);                                                     
         
 						gp.FillRectangle(linGrBrush, new Rectangle(0,0, this.Width, this.Height));
+						linGrBrush.Dispose();
 															
 						this.BackgroundImage = bitmap;                                               
 						this.BackgroundImageLayout = ImageLayout.Stretch;
@@ -292,6 +299,7 @@ namespace GradientPanelLib
                                    
 						linGrBrushHead.InterpolationColors = myBlendH;
 						gp.FillRectangle(linGrBrushHead, new Rectangle(0,0, this.Width, this.Height));
+						linGrBrushHead.Dispose();
 
 						this.BackgroundImage = bitmap;
 						this.BackgroundImageLayout = ImageLayout.Stretch;
@@ -335,6 +343,7 @@ namespace GradientPanelLib
 						linGrBrushB.InterpolationColors = myBlendB;	
 
 						gp.FillRectangle(linGrBrushB, new Rectangle(0,0, this.Width, this.Height));
+						linGrBrushB.Dispose();
 
 
 						if (true == paintRoundedPanel)
@@ -343,9 +352,10 @@ namespace GradientPanelLib
 
 							// The white inner area is inset 10 pixels left and right, 3 at the top
 							// and 40 at the bottom; on a panel 100 by 60 this is 80 by 17 at
-							// (10,3).
+							// (10,3). A panel with no room for it gets none.
 							Rectangle r = new Rectangle(10,3,this.Width-20,this.Height-43);
-							this.FillRoundRect(gp, mySolidBrush, r, Color.White, 5);
+							if (r.Width > 0 && r.Height > 0) this.FillRoundRect(gp, mySolidBrush, r, Color.White, 5);
+							mySolidBrush.Dispose();
 						}
 
 												
@@ -354,6 +364,8 @@ namespace GradientPanelLib
 						break;
 
 				}
+				gp.Dispose();
+				if (oldBitmap != null && oldBitmap != this.BackgroundImage) oldBitmap.Dispose();
 			}
 
 			public void GetRoundRectPath(ref GraphicsPath pPath,
@@ -398,6 +410,8 @@ namespace GradientPanelLib
 								pGraphics.FillPath(pBrush, pGraphicsPath);
 								pGraphics.DrawPath(pen, pGraphicsPath);
 								pGraphics.PageUnit = pUnit;
+								pen.Dispose();
+								pGraphicsPath.Dispose();
 			}
 
        

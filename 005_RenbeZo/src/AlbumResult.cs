@@ -287,9 +287,9 @@ namespace RenbeZo
             }
 
 
-            // With no tracks yet, the source tracks are copied in order and numbered from 1.
-            // Example: 12 source tracks get CurrentTrack 1 to 12, and any whose TotalTracks is "0"
-            // or empty gets "12".
+            // With no tracks yet, the source tracks are copied in order; those the source left
+            // unnumbered are numbered by their place from 1. Example: 12 unnumbered source tracks
+            // get CurrentTrack 1 to 12, and any whose TotalTracks is "0" or empty gets "12".
             if (TrackList.Count == 0)
             {
                 int count = 1;
@@ -297,7 +297,7 @@ namespace RenbeZo
                 {
                     TrackResult t = new TrackResult();
                     t.CreateFromTrackInformation(ti);
-                    t.CurrentTrack = count;
+                    if (t.CurrentTrack <= 0) t.CurrentTrack = count;
                     if (ti.TotalTracks == "0" || ti.TotalTracks == String.Empty) {
                         t.TotalTracks = src.TrackList.Count.ToString();
                     }

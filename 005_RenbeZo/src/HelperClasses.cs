@@ -67,8 +67,8 @@ namespace RenbeZo
 
         public void ReadXml(System.Xml.XmlReader reader)
         {
-            // Reads the element's text content back into Text.
-            this.text = reader.ReadString();
+            // Reads the element's text content back into Text and moves past its end tag.
+            this.text = reader.ReadElementContentAsString();
         }
 
         public void WriteXml(System.Xml.XmlWriter writer)

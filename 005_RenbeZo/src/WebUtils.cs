@@ -108,11 +108,14 @@ namespace RenbeZo
                 request.Method = "GET";
 
                 System.Drawing.Image image;
-                // The image is decoded while the response is still open. The decoded Image is
-                // never disposed here.
+                // The response is copied into memory, which the image keeps as its open stream;
+                // the image is disposed once it is saved.
                 using (WebResponse response = request.GetResponse())
                 {
-                    image = System.Drawing.Image.FromStream(response.GetResponseStream());
+                    var data = new MemoryStream();
+                    response.GetResponseStream().CopyTo(data);
+                    data.Position = 0;
+                    image = System.Drawing.Image.FromStream(data);
                 }
                 try
                 {
@@ -141,6 +144,10 @@ namespace RenbeZo
                 {
                     throw;
                 }
+                finally
+                {
+                    image.Dispose();
+                }
                 return true;
             }
             catch (System.Net.WebException)
@@ -167,14 +174,19 @@ namespace RenbeZo
                 var request = WebRequest.Create(url);
 
                 System.Drawing.Image image;
+                // The image keeps the copy in memory as its open stream.
                 using (WebResponse response = request.GetResponse())
                 {
-                    image = System.Drawing.Image.FromStream(response.GetResponseStream());
+                    var data = new MemoryStream();
+                    response.GetResponseStream().CopyTo(data);
+                    data.Position = 0;
+                    image = System.Drawing.Image.FromStream(data);
                 }
                 Width = image.Width;
                 Height = image.Height;
 
                 image.Save(resultingFilename);
+                image.Dispose();
 
                 return true;
             }
@@ -205,9 +217,13 @@ namespace RenbeZo
             {
                 var request = WebRequest.Create(url);
                 System.Drawing.Image image;
+                // The image keeps the copy in memory as its open stream.
                 using (WebResponse response = request.GetResponse())
                 {
-                    image = System.Drawing.Image.FromStream(response.GetResponseStream());
+                    var data = new MemoryStream();
+                    response.GetResponseStream().CopyTo(data);
+                    data.Position = 0;
+                    image = System.Drawing.Image.FromStream(data);
                 }
                 return image;
             }

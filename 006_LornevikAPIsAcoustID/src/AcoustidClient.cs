@@ -108,13 +108,15 @@ namespace Lornevik.APIs.AcoustID
                     continue;
                 }
 
+                // A recording known by its id alone, with no title or artists, is skipped.
                 var recordings = from recording in xdoc.Element("response").Element("results").Element("result").Element("recordings").Elements("recording")
+                                 where recording.Element("title") != null && recording.Element("artists") != null
                                  select new
                                  {
                                      title = recording.Element("title").Value,
                                      artist = recording.Element("artists").Element("artist").Element("name").Value,
                                      artistID = recording.Element("artists").Element("artist").Element("id").Value,
-                                     releases = recording.Element("releases").Elements("release"),
+                                     releases = recording.Elements("releases").Elements("release"),
                                      duration = recording.Element("duration") == null ? "0" : recording.Element("duration").Value
                                  };
                 foreach (var rec in recordings)
@@ -207,16 +209,17 @@ namespace Lornevik.APIs.AcoustID
 
             var result_id = xDocument.Element("response").Element("results").Element("result").Element("id").Value;
 
+            // A recording without a duration, title or artists is skipped; Convert.ToInt32 still
+            // throws on a duration that is not a number.
             var recordings = from recording in xDocument.Element("response").Element("results").Element("result").Element("recordings").Elements("recording")
+                             where recording.Element("duration") != null && recording.Element("title") != null && recording.Element("artists") != null
                              select new
                              {
-                                 // Convert.ToInt32 throws if any recording lacks a duration or has
-                                 // a non-numeric one, unlike the other lookups.
                                  duration = Convert.ToInt32(recording.Element("duration").Value),
                                  title = recording.Element("title").Value,
                                  artist = recording.Element("artists").Element("artist").Element("name").Value,
                                  artistID = recording.Element("artists").Element("artist").Element("id").Value,
-                                 releases = recording.Element("releases").Elements("release")
+                                 releases = recording.Elements("releases").Elements("release")
                              };
 
             bool intendedItem;
@@ -250,7 +253,7 @@ namespace Lornevik.APIs.AcoustID
             }
 
             //if no artistId was found. just assume that the artist from the first recording is the right one.
-            if (result.Trim() == string.Empty && recordings.First() != null)
+            if (result.Trim() == string.Empty && recordings.FirstOrDefault() != null)
             {
                 result = recordings.First().artistID;
             }

@@ -35,9 +35,11 @@ namespace Lornevik.APIs.AcoustID
 
                 string value = Transform(codeValue.Substring(i, 1));
 
-                // A code is skipped when it repeats the last appended character, or is a vowel, H
-                // or W, or a non-letter; e.g. "ROBERT" becomes "R163".
-                if(!value.Equals(soundex.ToString().Substring(soundex.Length-1)) && !value.Equals("A") && !value.Equals("S") && !value.Equals(" ")) {
+                // A code is skipped when it repeats the last appended code (the first letter's own
+                // code while only that letter stands), or is a vowel, H or W, or a non-letter; e.g.
+                // "ROBERT" becomes "R163" and "SCHMIDT" "S530".
+                string last = soundex.Length == 1 ? Transform(codeValue.Substring(0,1)) : soundex.ToString().Substring(soundex.Length-1);
+                if(!value.Equals(last) && !value.Equals("A") && !value.Equals("S") && !value.Equals(" ")) {
                     soundex.Append(value);
                 }
             }

@@ -160,15 +160,20 @@ namespace Lornevik.APIs.LastFM
                 return results;
             }
 
-            // The status is not checked here. An error response without similartracks makes
-            // Element return null, and the query throws.
+            //First check if the service has been able to perform the operation
+            if (xmlDoc.Element("lfm").Attribute("status").Value != "ok")
+            {
+                return results;
+            }
+
+            // A track without an mbid gets an empty one.
             var similartracks =
                     from lnqartist in xmlDoc.Element("lfm").Element("similartracks").Elements("track")
                     select new
                     {
                         title = lnqartist.Element("name").Value,
                         artist = lnqartist.Element("artist").Element("name").Value,
-                        mbid = lnqartist.Element("mbid").Value,
+                        mbid = ParseString(lnqartist.Element("mbid")),
                         score = lnqartist.Element("match").Value,
 
                     };
@@ -685,10 +690,12 @@ namespace Lornevik.APIs.LastFM
             XDocument xdoc = null;
             try
             {
-                WebClient wc = new WebClient();
-                wc.Encoding = System.Text.Encoding.UTF8;
-                string xmlDoc = wc.DownloadString(url);
-                xdoc = XDocument.Parse(xmlDoc);
+                using (WebClient wc = new WebClient())
+                {
+                    wc.Encoding = System.Text.Encoding.UTF8;
+                    string xmlDoc = wc.DownloadString(url);
+                    xdoc = XDocument.Parse(xmlDoc);
+                }
             }
             catch (Exception ex)
             {
@@ -710,10 +717,12 @@ namespace Lornevik.APIs.LastFM
 
             try
             {
-                WebClient wc = new WebClient();
-                wc.Encoding = System.Text.Encoding.UTF8;
-                string xmlDoc = wc.DownloadString(url);
-                xdoc = XDocument.Parse(xmlDoc);
+                using (WebClient wc = new WebClient())
+                {
+                    wc.Encoding = System.Text.Encoding.UTF8;
+                    string xmlDoc = wc.DownloadString(url);
+                    xdoc = XDocument.Parse(xmlDoc);
+                }
             }
             catch (Exception ex)
             {
@@ -858,11 +867,15 @@ namespace Lornevik.APIs.LastFM
             {
                 Result.FormedYear = 0;
             }
-            // Each artist lookup makes a second web request for similar artists by name. An
-            // exception from that request propagates out of this method, and out of
-            // DownloadArtistInformationByUrl too, because that method only guards the first
-            // download.
-            Result.RelationList = GetSimilarArtistsByName(Result.Name);
+            // Each artist lookup makes a second web request for similar artists by name. When that
+            // request fails the artist is still returned, with no relations.
+            try
+            {
+                Result.RelationList = GetSimilarArtistsByName(Result.Name);
+            }
+            catch (HttpException)
+            {
+            }
 
             string lastFmBiography = xdoc.Element("lfm").Element("artist").Element("bio").Element("content").Value;
             CDATA uBio = new CDATA(lastFmBiography);

@@ -415,7 +415,8 @@ namespace WebServices
 
         /// <summary>
         /// Each AcoustID whose fingerprint is the one sent, on a recording within 7 seconds of the
-        /// duration sent, with all its recordings; meta "releases" adds their releases.
+        /// duration sent, with all its recordings; meta "releases" adds their releases. Recordings
+        /// linked to it that MusicBrainz does not hold follow, by their id alone.
         /// </summary>
         private Answer AcoustID(NameValueCollection form)
         {
@@ -458,7 +459,7 @@ namespace WebServices
                         })));
                     }
                     return recording;
-                }))));
+                }).Concat((catalogue["acoustid_unlinked"][id] ?? new JArray()).Select(r => new XElement("recording", new XElement("id", (string)r)))))));
 
             return Answer.Xml(new XElement("response", new XElement("status", "ok"), new XElement("results", results)));
         }
@@ -552,13 +553,14 @@ namespace WebServices
                     JToken track = catalogue["recordings"].FirstOrDefault(r => SameText((string)r["title"], query["track"])
                                                                              && SameText((string)Artist((string)r["artist"])["name"], query["artist"]));
                     if (track == null) return LastFMFailed(6, "Track not found");
+                    // A similar track that MusicBrainz does not hold is named in the catalogue, with no mbid.
                     return Answer.Xml(LastFMOk(new XElement("similartracks", track["similar"].Select(s =>
                     {
-                        JToken other = Recording((string)s["id"]);
+                        JToken other = s["id"] != null ? Recording((string)s["id"]) : s;
                         JToken artist = Artist((string)other["artist"]);
                         return new XElement("track",
                             new XElement("name", (string)other["title"]),
-                            new XElement("mbid", (string)other["id"]),
+                            other["id"] == null ? null : new XElement("mbid", (string)other["id"]),
                             new XElement("match", (string)s["match"]),
                             new XElement("artist", new XElement("name", (string)artist["name"]), new XElement("mbid", (string)artist["id"])));
                     }))));
