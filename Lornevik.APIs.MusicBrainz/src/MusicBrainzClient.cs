@@ -80,7 +80,7 @@ namespace Lornevik.APIs.MusicBrainz
                                                  year = (release.Element(ns + @"date") == null) ? "" : release.Element(ns + @"date").Value
                                              };
 
-                List<MusicBrainzReleaseUI> busyHere = new List<MusicBrainzReleaseUI>();
+                List<MusicBrainzReleaseUI> candidates = new List<MusicBrainzReleaseUI>();
 
                 foreach (var item in releasesLst)
                 {
@@ -115,7 +115,7 @@ namespace Lornevik.APIs.MusicBrainz
                             tempitem.MBID = item.mbid;
                             tempitem.Artist = item.artist;
                             tempitem.ArtistID = item.artistID;
-                            busyHere.Add(tempitem);
+                            candidates.Add(tempitem);
                         }
                     }
                     catch (Exception)
@@ -139,7 +139,7 @@ namespace Lornevik.APIs.MusicBrainz
                         useIt = (mbTotalTracks == inpData.TotalTracks);
                     }
 
-                    if (useIt && !busyHere.Any(taken => taken.MBID == item.mbid))
+                    if (useIt && !candidates.Any(taken => taken.MBID == item.mbid))
                     {
                         MusicBrainzReleaseUI tempitem = new MusicBrainzReleaseUI();
                         tempitem.CDs = item.cds;
@@ -149,13 +149,13 @@ namespace Lornevik.APIs.MusicBrainz
                         tempitem.MBID = item.mbid;
                         tempitem.Artist = item.artist;
                         tempitem.ArtistID = item.artistID;
-                        busyHere.Add(tempitem);
+                        candidates.Add(tempitem);
                     }
                 }
 
                 // Fallback when no candidate matched the track count: every score-100 release is
                 // offered, whatever its track count.
-                if (busyHere.Count == 0)
+                if (candidates.Count == 0)
                 {
                     foreach (var item in releasesLst)
                     {
@@ -171,7 +171,7 @@ namespace Lornevik.APIs.MusicBrainz
                             tempitem.MBID = item.mbid;
                             tempitem.Artist = item.artist;
                             tempitem.ArtistID = item.artistID;
-                            busyHere.Add(tempitem);
+                            candidates.Add(tempitem);
                         }
                     }
                 }
@@ -179,7 +179,7 @@ namespace Lornevik.APIs.MusicBrainz
                 // Zero candidates yields empty IDs, one is taken without asking, and two or more
                 // open a modal dialog so the user picks the release; with noDialogs they count as
                 // no match.
-                switch (busyHere.Count)
+                switch (candidates.Count)
                 {
                     case 0:
                         {
@@ -189,15 +189,15 @@ namespace Lornevik.APIs.MusicBrainz
                         }
                     case 1:
                         {
-                            artistMBID = busyHere[0].ArtistID;
-                            mbRelID = busyHere[0].MBID;
+                            artistMBID = candidates[0].ArtistID;
+                            mbRelID = candidates[0].MBID;
                             break;
                         }
                     default:
                         {
                             int selectedIDX = -1;
                             SelectReleaseForm srf = new SelectReleaseForm();
-                            srf.populate(busyHere);
+                            srf.populate(candidates);
 
                             // Cancelling or closing the dialog keeps selectedIDX at -1, which is
                             // treated the same as having no match.
@@ -213,10 +213,10 @@ namespace Lornevik.APIs.MusicBrainz
                             }
                             else
                             {
-                                // selectedIndex() must return a valid index into busyHere, because
+                                // selectedIndex() must return a valid index into candidates, because
                                 // the list shown by populate is the same list indexed here.
-                                artistMBID = busyHere[selectedIDX].ArtistID;
-                                mbRelID = busyHere[selectedIDX].MBID;
+                                artistMBID = candidates[selectedIDX].ArtistID;
+                                mbRelID = candidates[selectedIDX].MBID;
                             }
                             break;
                         }
@@ -270,7 +270,7 @@ namespace Lornevik.APIs.MusicBrainz
             albInfo.ASIN = theASIN;
 
             /* get RelationList */
-            var l1 = from relart in releaseDoc.Element(ns + @"metadata").Element(ns + @"release").Elements(ns + "relation-list")
+            var urlRelationLists = from relart in releaseDoc.Element(ns + @"metadata").Element(ns + @"release").Elements(ns + "relation-list")
                      where relart.Attribute("target-type").Value == "url"
                      select new
                                 {
@@ -286,13 +286,13 @@ namespace Lornevik.APIs.MusicBrainz
 
             // The break only leaves the inner loop, so if more than one url relation-list holds a
             // Discogs link, the last list's link wins.
-            foreach (var it in l1)
+            foreach (var it in urlRelationLists)
             {
-                foreach (var itit in it.urls)
+                foreach (var urlRelation in it.urls)
                 {
-                    if (this.GetUrlTypeByString(itit.urlsource) == URLType.DISCOGS)
+                    if (this.GetUrlTypeByString(urlRelation.urlsource) == URLType.DISCOGS)
                     {
-                        albInfo.DiscogsURL = itit.urltarget;
+                        albInfo.DiscogsURL = urlRelation.urltarget;
                         break;
                     }
                 }
@@ -305,7 +305,7 @@ namespace Lornevik.APIs.MusicBrainz
             int nrCDs = 0;
             int.TryParse(nrCDsStr, out nrCDs);
 
-            var tracksLstBusy = from cd in releaseDoc.Element(ns + "metadata").Element(ns + "release").Element(ns + "medium-list").Elements(ns + "medium")
+            var media = from cd in releaseDoc.Element(ns + "metadata").Element(ns + "release").Element(ns + "medium-list").Elements(ns + "medium")
                                 select new
                                            {
                                                currentCD = cd.Element(ns + "position").Value,
@@ -359,7 +359,7 @@ namespace Lornevik.APIs.MusicBrainz
             // 12 tracks the second disc is numbered 1 to 12.
             int albTrack = 1;
 
-            foreach (var cd in tracksLstBusy)
+            foreach (var cd in media)
             {
                 albTrack = 1;
                 foreach (var track in cd.trackList)
@@ -516,7 +516,7 @@ namespace Lornevik.APIs.MusicBrainz
         /// </summary>
         public MBTrack GetTrackInfoByPUIDAsMBTrack(string puid)
         {
-            MBTrack trackIDX = new MBTrack();
+            MBTrack mbTrack = new MBTrack();
 
             string ReqURL = string.Format(MB_TRACK_BY_PUID, puid);
 
@@ -547,11 +547,11 @@ namespace Lornevik.APIs.MusicBrainz
                 {
                     var individualTrackInfo = recordingsList.First();
 
-                    trackIDX.Artist = individualTrackInfo.artist;
-                    trackIDX.SortArtist = individualTrackInfo.artistSort;
-                    trackIDX.Title = individualTrackInfo.title;
-                    trackIDX.Album = individualTrackInfo.release;
-                    trackIDX.ArtistID = individualTrackInfo.artistid;
+                    mbTrack.Artist = individualTrackInfo.artist;
+                    mbTrack.SortArtist = individualTrackInfo.artistSort;
+                    mbTrack.Title = individualTrackInfo.title;
+                    mbTrack.Album = individualTrackInfo.release;
+                    mbTrack.ArtistID = individualTrackInfo.artistid;
 
                     int albumLengthMS = 0;
 
@@ -562,7 +562,7 @@ namespace Lornevik.APIs.MusicBrainz
                         albumLengthMS = 0;
                     }
 
-                    trackIDX.Duration = albumLengthMS / 1000;
+                    mbTrack.Duration = albumLengthMS / 1000;
 
                     // Release years are read from the first recording's releases only, matching
                     // the recording chosen above.
@@ -591,28 +591,28 @@ namespace Lornevik.APIs.MusicBrainz
                             string yearText = (item.releaseYear != null && item.releaseYear.Length > 4) ? item.releaseYear.Substring(0, 4) : item.releaseYear;
                             if (int.TryParse(yearText, out releaseYear))
                             {
-                                trackIDX.ReleaseYear = releaseYear;
+                                mbTrack.ReleaseYear = releaseYear;
                             }
-                            else if (trackIDX.ReleaseYear <= 0)
+                            else if (mbTrack.ReleaseYear <= 0)
                             {
-                                trackIDX.ReleaseYear = 0;
+                                mbTrack.ReleaseYear = 0;
                             }
                         }
                     }
                 }
                 else
                 {
-                    trackIDX.Artist = string.Empty;
-                    trackIDX.Title = string.Empty;
+                    mbTrack.Artist = string.Empty;
+                    mbTrack.Title = string.Empty;
                 }
             }
             else
             {
-                trackIDX.Artist = string.Empty;
-                trackIDX.Title = string.Empty;
+                mbTrack.Artist = string.Empty;
+                mbTrack.Title = string.Empty;
             }
 
-            return trackIDX;
+            return mbTrack;
         }
 
         /// <summary>
@@ -646,7 +646,7 @@ namespace Lornevik.APIs.MusicBrainz
 
         public MBTrack GetTrackInfoByID(string id)
         {
-            MBTrack trackIDX = new MBTrack();
+            MBTrack mbTrack = new MBTrack();
 
             string ReqURL = string.Format(MB_GET_TRACK_DETAILS_BY_ID, id);
 
@@ -655,16 +655,16 @@ namespace Lornevik.APIs.MusicBrainz
             var trackDoc = XDocument.Load(ReqURL);
 
             XElement recording = trackDoc.Element(ns + "metadata").Element(ns + "recording");
-            trackIDX.Title = recording.Element(ns + "title").Value;
+            mbTrack.Title = recording.Element(ns + "title").Value;
             int trackLengthMS = 0;
             int.TryParse((string)recording.Element(ns + "length") ?? "", out trackLengthMS);
-            trackIDX.Duration = trackLengthMS / 1000;
+            mbTrack.Duration = trackLengthMS / 1000;
             if (recording.Element(ns + "artist-credit") != null)
             {
                 XElement artist = recording.Element(ns + "artist-credit").Element(ns + "name-credit").Element(ns + "artist");
-                trackIDX.ArtistID = artist.Attribute("id").Value;
-                trackIDX.Artist = artist.Element(ns + "name").Value;
-                trackIDX.SortArtist = artist.Element(ns + "sort-name").Value;
+                mbTrack.ArtistID = artist.Attribute("id").Value;
+                mbTrack.Artist = artist.Element(ns + "name").Value;
+                mbTrack.SortArtist = artist.Element(ns + "sort-name").Value;
             }
 
             if (trackDoc.Element(ns + "metadata").Element(ns + "recording").Element(ns + "isrc-list") != null)
@@ -682,7 +682,7 @@ namespace Lornevik.APIs.MusicBrainz
                 }
             }
 
-            return trackIDX;
+            return mbTrack;
         }
 
         #region parseMBArtistResult
@@ -698,19 +698,19 @@ namespace Lornevik.APIs.MusicBrainz
 
             XNamespace ns = MB_NAMESPACE;
 
-            var artistIDs = XDocument.Load(theUrl);
+            var artistDoc = XDocument.Load(theUrl);
             IEnumerable<XElement> artistIDsLst = null;
             XElement artistIDsElem = null;
 
-            if (artistIDs.Element(ns + @"metadata").Element(ns + @"artist-list") != null)
+            if (artistDoc.Element(ns + @"metadata").Element(ns + @"artist-list") != null)
             {
-                artistIDsLst = artistIDs.Element(ns + @"metadata").Element(ns + @"artist-list").Elements(ns + @"artist");
-                artistIDsElem = artistIDs.Element(ns + @"metadata").Element(ns + @"artist-list").Element(ns + @"artist");
+                artistIDsLst = artistDoc.Element(ns + @"metadata").Element(ns + @"artist-list").Elements(ns + @"artist");
+                artistIDsElem = artistDoc.Element(ns + @"metadata").Element(ns + @"artist-list").Element(ns + @"artist");
             }
             else
             {
-                artistIDsLst = artistIDs.Element(ns + @"metadata").Elements(ns + @"artist");
-                artistIDsElem = artistIDs.Element(ns + @"metadata").Element(ns + @"artist");
+                artistIDsLst = artistDoc.Element(ns + @"metadata").Elements(ns + @"artist");
+                artistIDsElem = artistDoc.Element(ns + @"metadata").Element(ns + @"artist");
             }
 
             // Throws if the response held no artist at all, since artistIDsElem is then null.
@@ -791,7 +791,7 @@ namespace Lornevik.APIs.MusicBrainz
             }
 
             //get the relations
-            var rl = from relart in artistIDsElem.Elements(ns + "relation-list") // pentru toate <relation-list> -uri
+            var artistRelationLists = from relart in artistIDsElem.Elements(ns + "relation-list") // pentru toate <relation-list> -uri
                      where relart.Attribute("target-type").Value == "artist" // unde target-type="artist"
                      select new
                                 {
@@ -804,7 +804,7 @@ namespace Lornevik.APIs.MusicBrainz
                                                             })
                                 };
 
-            foreach (var item in rl)
+            foreach (var item in artistRelationLists)
             {
                 foreach (var relit in item.relations)
                 {
@@ -827,7 +827,7 @@ namespace Lornevik.APIs.MusicBrainz
             }
 
             //get the url list
-            var ul = from relart in artistIDsElem.Elements(ns + "relation-list") // pentru toate <relation-list> -uri
+            var urlRelationLists = from relart in artistIDsElem.Elements(ns + "relation-list") // pentru toate <relation-list> -uri
                      where relart.Attribute("target-type").Value == "url"
                      select new
                                 {
@@ -839,7 +839,7 @@ namespace Lornevik.APIs.MusicBrainz
                                                       }
                                 };
 
-            foreach (var item in ul)
+            foreach (var item in urlRelationLists)
             {
                 foreach (var urlit in item.urls)
                 {
