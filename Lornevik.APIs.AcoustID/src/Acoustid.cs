@@ -42,9 +42,7 @@ namespace Lornevik.APIs.AcoustID
 
             var dataStream = new StreamReader(os);
 
-            var xmlData = dataStream.ReadToEnd();
-
-            string result = xmlData;
+            string result = dataStream.ReadToEnd();
 
             dataStream.Close();
             os.Close();

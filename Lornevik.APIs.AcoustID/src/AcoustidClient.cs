@@ -47,7 +47,7 @@ namespace Lornevik.APIs.AcoustID
             {
                 return string.Empty;
             }
-            var xdoc = (XDocument)null;
+            XDocument xdoc = null;
             var isError = false;
             try
             {
@@ -74,7 +74,7 @@ namespace Lornevik.APIs.AcoustID
             // fingerprint with no usable result only advances the index.
             for (int i = 0; i < (inputData.FingerPrints.Count) && result == string.Empty; )
             {
-                string acutData = acoustid.GetAcoustid(inputData.FingerPrints[i].Duration.ToString(), inputData.FingerPrints[i].Fingerprint, false);
+                string acoustidData = acoustid.GetAcoustid(inputData.FingerPrints[i].Duration.ToString(), inputData.FingerPrints[i].Fingerprint, false);
 
                 var artistIds = new Dictionary<string, int>();
 
@@ -83,11 +83,11 @@ namespace Lornevik.APIs.AcoustID
                 var durationMin = inputData.FingerPrints[i].Duration - THRESHOLD_VALUE;
                 var durationMax = inputData.FingerPrints[i].Duration + THRESHOLD_VALUE;
 
-                var xdoc = (XDocument)null;
+                XDocument xdoc = null;
                 var isError = false;
                 try
                 {
-                    xdoc = ParseXml(acutData);
+                    xdoc = ParseXml(acoustidData);
                 }
                 catch (Exception)
                 {
@@ -265,7 +265,7 @@ namespace Lornevik.APIs.AcoustID
             {
                 if (recording.artistID == result)
                 {
-                    var releaces = from relitem in recording.releases
+                    var recordingReleases = from relitem in recording.releases
                                    select new
                                    {
                                        title = relitem.Element("title").Value,
@@ -279,7 +279,7 @@ namespace Lornevik.APIs.AcoustID
 
                     bool soundexIsOk;
 
-                    foreach (var release in releaces)
+                    foreach (var release in recordingReleases)
                     {
                         soundexIsOk = false;
                         // Each filter applies only when its input is set: a non-empty album name
@@ -405,12 +405,12 @@ namespace Lornevik.APIs.AcoustID
         }
 
         /// <summary>
-        /// Inclusive range: value2 within value plus or minus threadhold.
+        /// Inclusive range: value2 within value plus or minus threshold.
         /// </summary>
-        private bool isInRange(int value, int value2, int threadhold)
+        private bool isInRange(int value, int value2, int threshold)
         {
-            var min = value - threadhold;
-            var max = value + threadhold;
+            var min = value - threshold;
+            var max = value + threshold;
 
             if (value2 >= min && value2 <= max)
             {
