@@ -108,9 +108,9 @@ namespace AcoustIDPlugin
 				else
 				{
 					// Several matching releases: copy them into UI items so the user can pick one;
-					// the list index chosen maps back to releaseForm. With noDialogs nobody is
+					// the list index chosen maps back to releaseItems. With noDialogs nobody is
 					// asked and the release stays unresolved.
-					List<MusicBrainzReleaseUI> releaseForm = new List<MusicBrainzReleaseUI>();
+					List<MusicBrainzReleaseUI> releaseItems = new List<MusicBrainzReleaseUI>();
 					foreach (AcoustIDRelease item in theReleaseList)
 					{
 						MusicBrainzReleaseUI newItem = new MusicBrainzReleaseUI();
@@ -120,7 +120,7 @@ namespace AcoustIDPlugin
 						newItem.Tracks = item.Tracks;
 						newItem.Year = item.Year;
 
-						releaseForm.Add(newItem);
+						releaseItems.Add(newItem);
 					}
 					if (!noDialogs)
 					{
@@ -128,7 +128,7 @@ namespace AcoustIDPlugin
 
 						using (SelectReleaseForm ui = new SelectReleaseForm())
 						{
-							ui.populate(releaseForm);
+							ui.populate(releaseItems);
 
 							// Cancelling the dialog, or closing it without OK, leaves select at
 							// -1, so the release stays unresolved and the album-name search below
@@ -143,7 +143,7 @@ namespace AcoustIDPlugin
 							}
 							else
 							{
-								theReleaseMBID = releaseForm[select].MBID;
+								theReleaseMBID = releaseItems[select].MBID;
 							}
 						}
 					}

@@ -15,7 +15,7 @@ namespace AcoustIDTrackPlugin
 {
     public class HeliumMusicManagerPlugin : IBradevexPluginInterface, IBradevexTrackInformationEx
     {
-        #region IBradevexInterface Members
+        #region IBradevexPluginInterface Members
 
         public string PluginName()
         {
@@ -39,7 +39,7 @@ namespace AcoustIDTrackPlugin
 
         #endregion
 
-        #region IBradevexTrackInformation Members
+        #region IBradevexTrackInformationEx Members
 
         /// <summary>
         /// Free-text search is not offered; only fingerprint lookup through

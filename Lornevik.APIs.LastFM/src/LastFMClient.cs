@@ -168,13 +168,13 @@ namespace Lornevik.APIs.LastFM
 
             // A track without an mbid gets an empty one.
             var similartracks =
-                    from lnqartist in xmlDoc.Element("lfm").Element("similartracks").Elements("track")
+                    from lnqtrack in xmlDoc.Element("lfm").Element("similartracks").Elements("track")
                     select new
                     {
-                        title = lnqartist.Element("name").Value,
-                        artist = lnqartist.Element("artist").Element("name").Value,
-                        mbid = ParseString(lnqartist.Element("mbid")),
-                        score = lnqartist.Element("match").Value,
+                        title = lnqtrack.Element("name").Value,
+                        artist = lnqtrack.Element("artist").Element("name").Value,
+                        mbid = ParseString(lnqtrack.Element("mbid")),
+                        score = lnqtrack.Element("match").Value,
 
                     };
 
