@@ -89,6 +89,20 @@ namespace RenbeZo
         }
 
         /// <summary>
+        /// The response is copied into memory, which the image keeps as its open stream.
+        /// </summary>
+        private static System.Drawing.Image ImageFromResponse(WebRequest request)
+        {
+            using (WebResponse response = request.GetResponse())
+            {
+                var data = new MemoryStream();
+                response.GetResponseStream().CopyTo(data);
+                data.Position = 0;
+                return System.Drawing.Image.FromStream(data);
+            }
+        }
+
+        /// <summary>
         /// Retrieve an image from the specified url, and save it to a local file. This routine
         /// errors silently, and will return true if successful.
         /// </summary>
@@ -108,15 +122,8 @@ namespace RenbeZo
                 request.Method = "GET";
 
                 System.Drawing.Image image;
-                // The response is copied into memory, which the image keeps as its open stream;
-                // the image is disposed once it is saved.
-                using (WebResponse response = request.GetResponse())
-                {
-                    var data = new MemoryStream();
-                    response.GetResponseStream().CopyTo(data);
-                    data.Position = 0;
-                    image = System.Drawing.Image.FromStream(data);
-                }
+                // The image is disposed once it is saved.
+                image = ImageFromResponse(request);
                 try
                 {
                     // set the file extension based on the image type
@@ -174,14 +181,7 @@ namespace RenbeZo
                 var request = WebRequest.Create(url);
 
                 System.Drawing.Image image;
-                // The image keeps the copy in memory as its open stream.
-                using (WebResponse response = request.GetResponse())
-                {
-                    var data = new MemoryStream();
-                    response.GetResponseStream().CopyTo(data);
-                    data.Position = 0;
-                    image = System.Drawing.Image.FromStream(data);
-                }
+                image = ImageFromResponse(request);
                 Width = image.Width;
                 Height = image.Height;
 
@@ -217,14 +217,7 @@ namespace RenbeZo
             {
                 var request = WebRequest.Create(url);
                 System.Drawing.Image image;
-                // The image keeps the copy in memory as its open stream.
-                using (WebResponse response = request.GetResponse())
-                {
-                    var data = new MemoryStream();
-                    response.GetResponseStream().CopyTo(data);
-                    data.Position = 0;
-                    image = System.Drawing.Image.FromStream(data);
-                }
+                image = ImageFromResponse(request);
                 return image;
             }
             catch (System.Net.WebException ex)
