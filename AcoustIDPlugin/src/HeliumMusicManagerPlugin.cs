@@ -105,7 +105,7 @@ namespace AcoustIDPlugin
 				{
 					theReleaseMBID = theReleaseList[0].MBID;
 				}
-				else
+				else if (!noDialogs)
 				{
 					// Several matching releases: copy them into UI items so the user can pick one;
 					// the list index chosen maps back to releaseItems. With noDialogs nobody is
@@ -122,7 +122,6 @@ namespace AcoustIDPlugin
 
 						releaseItems.Add(newItem);
 					}
-					if (!noDialogs)
 					{
 						int select = -1;
 

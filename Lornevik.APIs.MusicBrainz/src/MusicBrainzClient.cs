@@ -196,14 +196,17 @@ namespace Lornevik.APIs.MusicBrainz
                     default:
                         {
                             int selectedIDX = -1;
-                            SelectReleaseForm srf = new SelectReleaseForm();
-                            srf.populate(candidates);
-
-                            // Cancelling or closing the dialog keeps selectedIDX at -1, which is
-                            // treated the same as having no match.
-                            if (!noDialogs && srf.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+                            if (!noDialogs)
                             {
-                                selectedIDX = srf.selectedIndex();
+                                SelectReleaseForm srf = new SelectReleaseForm();
+                                srf.populate(candidates);
+
+                                // Cancelling or closing the dialog keeps selectedIDX at -1, which
+                                // is treated the same as having no match.
+                                if (srf.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+                                {
+                                    selectedIDX = srf.selectedIndex();
+                                }
                             }
 
                             if (selectedIDX == -1)
